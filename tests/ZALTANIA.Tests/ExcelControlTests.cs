@@ -5,16 +5,27 @@ using Xunit;
 
 namespace ZALTANIA.Tests
 {
-    public class ExcelControlTests
+    public class ExcelControlTests : IDisposable
     {
         private static readonly String MxlFile = Path.Combine(Path.GetTempPath(), "DALVITIX.mxl");
         private ExcelControl control = ExcelControl.GetInstance();
         private Worksheet sheet;
+        // The add-in's state as the start left it, given back after each test
+        private Workbook savedWorkBook = ExcelControl.myWorkBook;
+        private IntPtr savedProgramHwnd = ExcelControl.ParentDALVITIXProgramHwnd;
+        private IntPtr savedExcelHwnd = ExcelControl.ExcelHwnd;
 
         public ExcelControlTests()
         {
             ExcelControl.myWorkBook = new Application().Workbooks.Add(Type.Missing);
             sheet = (Worksheet)ExcelControl.myWorkBook.ActiveSheet;
+        }
+
+        public void Dispose()
+        {
+            ExcelControl.myWorkBook = savedWorkBook;
+            ExcelControl.ParentDALVITIXProgramHwnd = savedProgramHwnd;
+            ExcelControl.ExcelHwnd = savedExcelHwnd;
         }
 
         private String Cell(String address)
@@ -25,24 +36,15 @@ namespace ZALTANIA.Tests
         [Fact]
         public void ReadMXLFileGivesTheProgramHandleOrZero()
         {
-            IntPtr saved = ExcelControl.ParentDALVITIXProgramHwnd;
-            try
-            {
-                File.WriteAllText(MxlFile, "4660\r\nmore\r\n");
-                Assert.Equal(new IntPtr(4660), control.ReadMXLFile(new IntPtr(77)));
-                Assert.Equal(new IntPtr(4660), ExcelControl.ParentDALVITIXProgramHwnd);
-                Assert.Equal(new IntPtr(77), ExcelControl.ExcelHwnd);
+            File.WriteAllText(MxlFile, "4660\r\nmore\r\n");
+            Assert.Equal(new IntPtr(4660), control.ReadMXLFile(new IntPtr(77)));
+            Assert.Equal(new IntPtr(4660), ExcelControl.ParentDALVITIXProgramHwnd);
+            Assert.Equal(new IntPtr(77), ExcelControl.ExcelHwnd);
 
-                File.WriteAllText(MxlFile, "no handle\r\n");
-                Assert.Equal(IntPtr.Zero, control.ReadMXLFile(IntPtr.Zero));
-                File.Delete(MxlFile);
-                Assert.Equal(IntPtr.Zero, control.ReadMXLFile(IntPtr.Zero));
-            }
-            finally
-            {
-                ExcelControl.ParentDALVITIXProgramHwnd = saved;
-                ExcelControl.ExcelHwnd = IntPtr.Zero;
-            }
+            File.WriteAllText(MxlFile, "no handle\r\n");
+            Assert.Equal(IntPtr.Zero, control.ReadMXLFile(IntPtr.Zero));
+            File.Delete(MxlFile);
+            Assert.Equal(IntPtr.Zero, control.ReadMXLFile(IntPtr.Zero));
         }
 
         [Fact]
