@@ -45,8 +45,8 @@ namespace Microsoft.Office.Interop.Excel
             get { return ActiveWorkbook == null ? null : ActiveWorkbook.Worksheets; }
         }
 
-        // The answer is read from standard input, as a user types or picks it. Type 8 gives the
-        // Range of the address on the active sheet; an empty line or the end of input is Cancel.
+        // Type 8: the address is read from standard input, as a user types or picks it, and its
+        // Range on the active sheet comes back; an empty line or the end of input is Cancel.
         public Object InputBox(String Prompt, Object Title, Object Default, Object Left, Object Top,
                                Object HelpFile, Object HelpContextID, Object Type)
         {
@@ -54,10 +54,6 @@ namespace Microsoft.Office.Interop.Excel
             if (String.IsNullOrWhiteSpace(line))
             {
                 return false;
-            }
-            if (Convert.ToInt32(Type) != 8)
-            {
-                return line;
             }
             return ((Worksheet)ActiveWorkbook.ActiveSheet).get_Range(line.Trim(), System.Type.Missing);
         }

@@ -21,7 +21,6 @@ static struct
     WNDPROC proc;
 } windows[MAX_WINDOWS];
 static int windowCount = 0;
-static intptr_t foregroundWindow = 0;
 
 /* index of a handle in the table, -1 when unknown */
 static int find_handle(intptr_t hWnd)
@@ -56,14 +55,10 @@ intptr_t FindWindow(const char *className, const char *title)
     return 0;
 }
 
+/* nonzero when the window is known; nothing is drawn, so there is nothing to bring forward */
 int SetForegroundWindow(intptr_t hWnd)
 {
-    if (find_handle(hWnd) < 0)
-    {
-        return 0;
-    }
-    foregroundWindow = hWnd;
-    return 1;
+    return find_handle(hWnd) >= 0;
 }
 
 /* calls the window's procedure and returns its result; 0 for an unknown handle */
