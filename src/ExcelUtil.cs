@@ -116,7 +116,9 @@ namespace ZALTANIA
                         {
                             // WorkBook 검출하기
                             // 워크북의 활성화된 워크시트 검출하기                        
-                            string sheetname = ((_Worksheet)(wb.ActiveSheet as Worksheet)).Name;
+                            // A chart sheet gives no worksheet, and then an empty name.
+                            Worksheet activeSheet = wb.ActiveSheet as Worksheet;
+                            string sheetname = activeSheet != null ? ((_Worksheet)activeSheet).Name : String.Empty;
 
                             arWorkBookNames.Add(wb.Name);
                             arSheetNames.Add(sheetname);

@@ -800,8 +800,11 @@ namespace ZALTANIA
             {
                 // FinalReleaseComObject drops every reference the runtime holds on each object.
                 // The sheet and workbook go before the application so Excel can exit once nothing
-                // refers to it.
-                Marshal.FinalReleaseComObject(externalWorkSheet);
+                // refers to it. The sheet is null after a refused connect.
+                if (externalWorkSheet != null)
+                {
+                    Marshal.FinalReleaseComObject(externalWorkSheet);
+                }
                 Marshal.FinalReleaseComObject(externalXl.Worksheets);
                 Marshal.FinalReleaseComObject(externalWorkBook);
                 Marshal.FinalReleaseComObject(externalXl.Workbooks);
@@ -1445,7 +1448,11 @@ namespace ZALTANIA
             if (range != null)
             {
                 // Font.Color comes back as a double in the same RGB integer form SetFontColor
-                // takes.
+                // takes, or DBNull when the cells differ in colour, which gives false.
+                if (range.Font.Color is DBNull)
+                {
+                    return false;
+                }
                 color = Convert.ToInt32(range.Font.Color);
                 return true;
             }

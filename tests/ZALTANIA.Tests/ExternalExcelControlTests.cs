@@ -214,6 +214,8 @@ namespace ZALTANIA.Tests
             control.SetFontColor(1, 1, 2, 2, 255);
             Assert.True(control.GetFontColor(1, 1, 2, 2, ref color));
             Assert.Equal(255, color);
+            control.SetFontColor(1, 1, 1, 1, 0);
+            Assert.False(control.GetFontColor(1, 1, 2, 2, ref color));
         }
 
         [Fact]
