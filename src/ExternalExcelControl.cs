@@ -1449,11 +1449,12 @@ namespace ZALTANIA
             {
                 // Font.Color comes back as a double in the same RGB integer form SetFontColor
                 // takes, or DBNull when the cells differ in colour, which gives false.
-                if (range.Font.Color is DBNull)
+                Object fontColor = range.Font.Color;
+                if (fontColor is DBNull)
                 {
                     return false;
                 }
-                color = Convert.ToInt32(range.Font.Color);
+                color = Convert.ToInt32(fontColor);
                 return true;
             }
             return false;
