@@ -109,7 +109,7 @@ namespace ZALTANIA
             {
                 foreach (Worksheet ws in myWorkBook.Worksheets)
                 {
-                    if (ws.Name.ToString().ToUpper() == strSheet.ToUpper())
+                    if (ws.Name.ToUpper() == strSheet.ToUpper())
                     {
                         sheet = ws;
                     }

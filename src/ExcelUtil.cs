@@ -93,7 +93,7 @@ namespace ZALTANIA
                 foreach (Process myp in myprocess)
                 {
                     // ProcessName has no ".exe" suffix, and the comparison is case-sensitive.
-                    if (myp.ProcessName.ToString() == "EXCEL")
+                    if (myp.ProcessName == "EXCEL")
                     {
                         isExcelON = true;
                         break;
@@ -118,7 +118,7 @@ namespace ZALTANIA
                             // 워크북의 활성화된 워크시트 검출하기                        
                             // A chart sheet gives no worksheet, and then an empty name.
                             Worksheet activeSheet = wb.ActiveSheet as Worksheet;
-                            string sheetname = activeSheet != null ? ((_Worksheet)activeSheet).Name : String.Empty;
+                            string sheetname = activeSheet != null ? activeSheet.Name : String.Empty;
 
                             arWorkBookNames.Add(wb.Name);
                             arSheetNames.Add(sheetname);
@@ -162,7 +162,7 @@ namespace ZALTANIA
 
                 foreach (Process myp in myprocess)
                 {
-                    if (myp.ProcessName.ToString() == "EXCEL")
+                    if (myp.ProcessName == "EXCEL")
                     {
                         isExcelON = true;
                         break;

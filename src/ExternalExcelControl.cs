@@ -169,7 +169,7 @@ namespace ZALTANIA
                     // Marshal.GetActiveObject throws when no Excel instance is registered as
                     // running, so the process list is checked first. ProcessName carries no ".exe"
                     // suffix.
-                    if (myprocess.ProcessName.ToString() == "EXCEL")
+                    if (myprocess.ProcessName == "EXCEL")
                     {
                         bExcelFlag = true;
                         break;
@@ -266,7 +266,7 @@ namespace ZALTANIA
                 Process[] theprocess = System.Diagnostics.Process.GetProcesses();
                 foreach (Process myprocess in theprocess)
                 {
-                    if (myprocess.ProcessName.ToString() == "EXCEL")
+                    if (myprocess.ProcessName == "EXCEL")
                     {
                         externalXl = (Application)Marshal.GetActiveObject("Excel.Application");
                         externalXl.Visible = true;
@@ -373,7 +373,7 @@ namespace ZALTANIA
                 {
                     foreach (Worksheet sheet in externalWorkBook.Worksheets)
                     {
-                        if (sheet.Name.ToString().ToUpper() == sheetName.ToUpper())
+                        if (sheet.Name.ToUpper() == sheetName.ToUpper())
                         {
                             externalWorkSheet = sheet;
                         }
@@ -600,7 +600,7 @@ namespace ZALTANIA
                 {
                     foreach (Worksheet sheet in externalWorkBook.Worksheets)
                     {
-                        if (sheet.Name.ToString().ToUpper() == sheetName.ToUpper())
+                        if (sheet.Name.ToUpper() == sheetName.ToUpper())
                         {
                             externalWorkSheet = sheet;
                         }
@@ -625,10 +625,8 @@ namespace ZALTANIA
 
             // The picture's top-left corner is placed at the cell's top-left corner, with Left and
             // Top in points.
-            String leftStr = Cell.Left.ToString();
-            String topStr = Cell.Top.ToString();
-            float left = float.Parse(leftStr);
-            float top = float.Parse(topStr);
+            float left = Convert.ToSingle(Cell.Left);
+            float top = Convert.ToSingle(Cell.Top);
             InsertExternalExcelPicture(left, top, fWidth, fHeight, strPath, sheetName);
 
             return true;
@@ -651,7 +649,7 @@ namespace ZALTANIA
                 {
                     foreach (Worksheet sheet in externalWorkBook.Worksheets)
                     {
-                        if (sheet.Name.ToString().ToUpper() == sheetName.ToUpper())
+                        if (sheet.Name.ToUpper() == sheetName.ToUpper())
                         {
                             externalWorkSheet = sheet;
                         }
@@ -740,9 +738,9 @@ namespace ZALTANIA
             // Each corner becomes a relative A1 address (no $ signs) and the two are joined, so
             // the corners may come in either order. Example: (3,4,1,2) yields B1:D3.
             String tmp1 = (externalWorkSheet.Cells[row1 <= 0 ? Type.Missing : (object)row1,
-                col1 <= 0 ? Type.Missing : (object)col1] as Range).get_Address(false, false, XlReferenceStyle.xlA1, false, false).ToString();
+                col1 <= 0 ? Type.Missing : (object)col1] as Range).get_Address(false, false, XlReferenceStyle.xlA1, false, false);
             String tmp2 = (externalWorkSheet.Cells[row2 <= 0 ? Type.Missing : (object)row2,
-              col2 <= 0 ? Type.Missing : (object)col2] as Range).get_Address(false, false, XlReferenceStyle.xlA1, false, false).ToString();
+              col2 <= 0 ? Type.Missing : (object)col2] as Range).get_Address(false, false, XlReferenceStyle.xlA1, false, false);
             Range range = externalWorkSheet.get_Range(tmp1, tmp2);
             return range;
         }
@@ -882,7 +880,7 @@ namespace ZALTANIA
                 //遍历查找 Sheet 是否已经存在
                 foreach (Worksheet sheet in externalWorkBook.Worksheets)
                 {
-                    if (sheet.Name.ToString().ToUpper() == sheetName.ToUpper())
+                    if (sheet.Name.ToUpper() == sheetName.ToUpper())
                     {
                         sheet.Select(Type.Missing);
                     }
@@ -910,7 +908,7 @@ namespace ZALTANIA
                 {
                     // The match ignores case, and sheetName is replaced by the sheet's own
                     // spelling, so "data" can become "Data".
-                    if (sheet.Name.ToString().ToUpper() == tmpSt)
+                    if (sheet.Name.ToUpper() == tmpSt)
                     {
                         sheetName = sheet.Name;
                         return true;
@@ -940,7 +938,7 @@ namespace ZALTANIA
             {
                 if (externalWorkSheet.Name != null)
                 {
-                    strSheet = externalWorkSheet.Name.ToString();
+                    strSheet = externalWorkSheet.Name;
                 }
             }
 
@@ -960,9 +958,9 @@ namespace ZALTANIA
             }
 
             String tmp1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
-                    XlReferenceStyle.xlA1, false, false).ToString();
+                    XlReferenceStyle.xlA1, false, false);
             String tmp2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
-                    XlReferenceStyle.xlA1, false, false).ToString();
+                    XlReferenceStyle.xlA1, false, false);
             Range range = externalWorkSheet.get_Range(tmp1, tmp2);
 
             // The width is capped at 254 to stay within the column width Excel accepts.
@@ -983,9 +981,9 @@ namespace ZALTANIA
             }
 
             String tmp1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
-                   XlReferenceStyle.xlA1, false, false).ToString();
+                   XlReferenceStyle.xlA1, false, false);
             String tmp2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
-                    XlReferenceStyle.xlA1, false, false).ToString();
+                    XlReferenceStyle.xlA1, false, false);
             Range range = externalWorkSheet.get_Range(tmp1, tmp2);
 
 
@@ -1002,9 +1000,9 @@ namespace ZALTANIA
             }
 
             String tmp1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
-                    XlReferenceStyle.xlA1, false, false).ToString();
+                    XlReferenceStyle.xlA1, false, false);
             String tmp2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
-                    XlReferenceStyle.xlA1, false, false).ToString();
+                    XlReferenceStyle.xlA1, false, false);
             Range range = externalWorkSheet.get_Range(tmp1, tmp2);
 
             // 409 points is the largest row height Excel accepts.
@@ -1025,9 +1023,9 @@ namespace ZALTANIA
             }
 
             String tmp1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
-                  XlReferenceStyle.xlA1, false, false).ToString();
+                  XlReferenceStyle.xlA1, false, false);
             String tmp2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
-                    XlReferenceStyle.xlA1, false, false).ToString();
+                    XlReferenceStyle.xlA1, false, false);
             Range range = externalWorkSheet.get_Range(tmp1, tmp2);
 
 
@@ -1047,7 +1045,7 @@ namespace ZALTANIA
                 {
                     foreach (Worksheet sheet in externalWorkBook.Worksheets)
                     {
-                        if (sheet.Name.ToString().ToUpper() == sheetName.ToUpper())
+                        if (sheet.Name.ToUpper() == sheetName.ToUpper())
                         {
                             externalWorkSheet = sheet;
                         }
@@ -1094,7 +1092,7 @@ namespace ZALTANIA
                 {
                     foreach (Worksheet sheet in externalWorkBook.Worksheets)
                     {
-                        if (sheet.Name.ToString().ToUpper() == sheetName.ToUpper())
+                        if (sheet.Name.ToUpper() == sheetName.ToUpper())
                         {
                             externalWorkSheet = sheet;
                         }
@@ -1133,7 +1131,7 @@ namespace ZALTANIA
                 {
                     foreach (Worksheet sheet in externalWorkBook.Worksheets)
                     {
-                        if (sheet.Name.ToString().ToUpper() == sheetName.ToUpper())
+                        if (sheet.Name.ToUpper() == sheetName.ToUpper())
                         {
                             externalWorkSheet = sheet;
                         }
@@ -1202,7 +1200,7 @@ namespace ZALTANIA
                 {
                     foreach (Worksheet sheet in externalWorkBook.Worksheets)
                     {
-                        if (sheet.Name.ToString().ToUpper() == sheetName.ToUpper())
+                        if (sheet.Name.ToUpper() == sheetName.ToUpper())
                         {
                             externalWorkSheet = sheet;
                         }
@@ -1291,7 +1289,7 @@ namespace ZALTANIA
             {
                 dFontSize = Convert.ToDouble(item.Font.Size);
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 try
                 {
@@ -1300,7 +1298,7 @@ namespace ZALTANIA
                     // 10.5. If that also fails, 11 is used.
                     dFontSize = Convert.ToDouble(item.Height) * 0.7;
                 }
-                catch (System.Exception ex2)
+                catch (System.Exception)
                 {
                     dFontSize = 11;
                 }
@@ -1365,7 +1363,7 @@ namespace ZALTANIA
                     return false;
                 }
             }
-            catch (System.Exception ex2)
+            catch (System.Exception)
             {
             }
             return true;

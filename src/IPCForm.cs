@@ -147,8 +147,7 @@ namespace ZALTANIA
             Marshal.StructureToPtr(scData, ptrCopyData, true);
 
             // 구조체를 복사데이터 구조체에 저장
-            Utility.Win32API.COPYDATASTRUCT cds;
-            cds = default(Utility.Win32API.COPYDATASTRUCT);
+            Utility.Win32API.COPYDATASTRUCT cds = default(Utility.Win32API.COPYDATASTRUCT);
             cds.cbData = Marshal.SizeOf(scData);
             cds.lpData = ptrCopyData;
 

@@ -114,12 +114,7 @@ namespace Microsoft.Office.Interop.Excel
         public XlWindowState WindowState { get; set; }
     }
 
-    public interface _Worksheet
-    {
-        String Name { get; set; }
-    }
-
-    public class Worksheet : _Worksheet
+    public class Worksheet
     {
         // Every property of a cell, row, column or border line, keyed like "2,3.Value2"
         private Dictionary<String, Object> store = new Dictionary<String, Object>();
