@@ -39,12 +39,12 @@ namespace ZALTANIA
 
         
         //边框线条 宽度
+        /// <summary>
+        /// These codes are this class's own; SetExternalExcelBorderStyle maps them to
+        /// XlBorderWeight.
+        /// </summary>
         public enum EN_XL_BORDER_LINE_WEIGHT
         {
-            /// <summary>
-            /// These codes are this class's own; SetExternalExcelBorderStyle maps them to
-            /// XlBorderWeight.
-            /// </summary>
             EN_XL_BORDER_LINE_WEIGHT_Medium = 0,
             EN_XL_BORDER_LINE_WEIGHT_Hairline = 1,
             EN_XL_BORDER_LINE_WEIGHT_Thin = 2,
@@ -52,12 +52,12 @@ namespace ZALTANIA
         };
 
         //线条样式
+        /// <summary>
+        /// These codes are mapped to XlLineStyle in SetExternalExcelBorderStyle. 0 and any
+        /// unknown code give no line.
+        /// </summary>
         public enum EN_XL_LINE_STYLE
         {
-            /// <summary>
-            /// These codes are mapped to XlLineStyle in SetExternalExcelBorderStyle. 0 and any
-            /// unknown code give no line.
-            /// </summary>
             EN_XL_LINE_STYLE_NONE = 0,//默认
             EN_XL_LINE_STYLE_DOUBLE = 1,//双实线
             EN_XL_LINE_STYLE_DOT = 2,//点
