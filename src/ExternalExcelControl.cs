@@ -512,23 +512,23 @@ namespace ZALTANIA
                 }
 
                 //设置线条宽度
-                XlBorderWeight orderWeight = XlBorderWeight.xlMedium;
+                XlBorderWeight borderWeight = XlBorderWeight.xlMedium;
                 // An unknown weight code falls back to medium.
                 if (nWeight == (Int32)EN_XL_BORDER_LINE_WEIGHT.EN_XL_BORDER_LINE_WEIGHT_Medium)
                 {
-                    orderWeight = XlBorderWeight.xlMedium;
+                    borderWeight = XlBorderWeight.xlMedium;
                 }
                 else if (nWeight == (Int32)EN_XL_BORDER_LINE_WEIGHT.EN_XL_BORDER_LINE_WEIGHT_Thin)
                 {
-                    orderWeight = XlBorderWeight.xlThin;
+                    borderWeight = XlBorderWeight.xlThin;
                 }
                 else if (nWeight == (Int32)EN_XL_BORDER_LINE_WEIGHT.EN_XL_BORDER_LINE_WEIGHT_Thick)
                 {
-                    orderWeight = XlBorderWeight.xlThick;
+                    borderWeight = XlBorderWeight.xlThick;
                 }
                 else if (nWeight == (Int32)EN_XL_BORDER_LINE_WEIGHT.EN_XL_BORDER_LINE_WEIGHT_Hairline)
                 {
-                    orderWeight = XlBorderWeight.xlHairline;
+                    borderWeight = XlBorderWeight.xlHairline;
                 }
 
 
@@ -542,40 +542,40 @@ namespace ZALTANIA
                     // color is handed to Border.Color as an Excel RGB integer with red in the low
                     // byte: red + green*256 + blue*65536. For example, 255 is pure red.
                     range.Borders[XlBordersIndex.xlEdgeLeft].Color = color;
-                    range.Borders[XlBordersIndex.xlEdgeLeft].Weight = orderWeight;
+                    range.Borders[XlBordersIndex.xlEdgeLeft].Weight = borderWeight;
                 }
                 if ((nType & EXCEL_BORDER_INDEX_TOP) > 0) //上边框
                 {
                     range.Borders[XlBordersIndex.xlEdgeTop].LineStyle = lineStyle;
                     range.Borders[XlBordersIndex.xlEdgeTop].Color = color;
-                    range.Borders[XlBordersIndex.xlEdgeTop].Weight = orderWeight;
+                    range.Borders[XlBordersIndex.xlEdgeTop].Weight = borderWeight;
                 }
                 if ((nType & EXCEL_BORDER_INDEX_BOTTOM) > 0) //底边框
                 {
                     range.Borders[XlBordersIndex.xlEdgeBottom].LineStyle = lineStyle;
                     range.Borders[XlBordersIndex.xlEdgeBottom].Color = color;
-                    range.Borders[XlBordersIndex.xlEdgeBottom].Weight = orderWeight;
+                    range.Borders[XlBordersIndex.xlEdgeBottom].Weight = borderWeight;
                 }
 
                 if ((nType & EXCEL_BORDER_INDEX_RIGHT) > 0) //右边框
                 {
                     range.Borders[XlBordersIndex.xlEdgeRight].LineStyle = lineStyle;
                     range.Borders[XlBordersIndex.xlEdgeRight].Color = color;
-                    range.Borders[XlBordersIndex.xlEdgeRight].Weight = orderWeight;
+                    range.Borders[XlBordersIndex.xlEdgeRight].Weight = borderWeight;
                 }
 
                 if ((nType & EXCEL_BORDER_INDEX_INSIDE_VER) > 0) //内侧垂直边框
                 {
                     range.Borders[XlBordersIndex.xlInsideVertical].LineStyle = lineStyle;
                     range.Borders[XlBordersIndex.xlInsideVertical].Color = color;
-                    range.Borders[XlBordersIndex.xlInsideVertical].Weight = orderWeight;
+                    range.Borders[XlBordersIndex.xlInsideVertical].Weight = borderWeight;
                 }
 
                 if ((nType & EXCEL_BORDER_INDEX_INSIDE_HOR) > 0) //内侧水平边框                
                 {
                     range.Borders[XlBordersIndex.xlInsideHorizontal].LineStyle = lineStyle;
                     range.Borders[XlBordersIndex.xlInsideHorizontal].Color = color;
-                    range.Borders[XlBordersIndex.xlInsideHorizontal].Weight = orderWeight;
+                    range.Borders[XlBordersIndex.xlInsideHorizontal].Weight = borderWeight;
                 }
             }
 
@@ -617,16 +617,16 @@ namespace ZALTANIA
             }
 
 
-            Range Cell = externalWorkSheet.Cells[row, col] as Range;
-            if (Cell == null)
+            Range cell = externalWorkSheet.Cells[row, col] as Range;
+            if (cell == null)
             {
                 return false;
             }
 
             // The picture's top-left corner is placed at the cell's top-left corner, with Left and
             // Top in points.
-            float left = Convert.ToSingle(Cell.Left);
-            float top = Convert.ToSingle(Cell.Top);
+            float left = Convert.ToSingle(cell.Left);
+            float top = Convert.ToSingle(cell.Top);
             InsertExternalExcelPicture(left, top, fWidth, fHeight, strPath, sheetName);
 
             return true;
@@ -737,11 +737,11 @@ namespace ZALTANIA
 
             // Each corner becomes a relative A1 address (no $ signs) and the two are joined, so
             // the corners may come in either order. Example: (3,4,1,2) yields B1:D3.
-            String tmp1 = (externalWorkSheet.Cells[row1 <= 0 ? Type.Missing : (object)row1,
+            String address1 = (externalWorkSheet.Cells[row1 <= 0 ? Type.Missing : (object)row1,
                 col1 <= 0 ? Type.Missing : (object)col1] as Range).get_Address(false, false, XlReferenceStyle.xlA1, false, false);
-            String tmp2 = (externalWorkSheet.Cells[row2 <= 0 ? Type.Missing : (object)row2,
+            String address2 = (externalWorkSheet.Cells[row2 <= 0 ? Type.Missing : (object)row2,
               col2 <= 0 ? Type.Missing : (object)col2] as Range).get_Address(false, false, XlReferenceStyle.xlA1, false, false);
-            Range range = externalWorkSheet.get_Range(tmp1, tmp2);
+            Range range = externalWorkSheet.get_Range(address1, address2);
             return range;
         }
 
@@ -848,12 +848,12 @@ namespace ZALTANIA
             {
                 if (rangeCell.Text != null)
                 {
-                    String tmp = rangeCell.Text.ToString();
+                    String text = rangeCell.Text.ToString();
                     // For these error cells the displayed text is returned, because Value2 holds
                     // Excel's numeric error code rather than the error text.
-                    if (tmp.Contains("#VALUE!") || tmp.Contains("#REF!"))
+                    if (text.Contains("#VALUE!") || text.Contains("#REF!"))
                     {
-                        return tmp;
+                        return text;
                     }
                 }
                 // Value2 is the raw value without its number format. Dates come back as serial
@@ -902,13 +902,13 @@ namespace ZALTANIA
             if (sheetName != "")
             {
 
-                string tmpSt = sheetName.ToUpper();
+                string upperName = sheetName.ToUpper();
                 //遍历查找 Sheet 是否已经存在
                 foreach (Worksheet sheet in externalWorkBook.Worksheets)
                 {
                     // The match ignores case, and sheetName is replaced by the sheet's own
                     // spelling, so "data" can become "Data".
-                    if (sheet.Name.ToUpper() == tmpSt)
+                    if (sheet.Name.ToUpper() == upperName)
                     {
                         sheetName = sheet.Name;
                         return true;
@@ -957,11 +957,11 @@ namespace ZALTANIA
                 return;
             }
 
-            String tmp1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
+            String address1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
                     XlReferenceStyle.xlA1, false, false);
-            String tmp2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
+            String address2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
                     XlReferenceStyle.xlA1, false, false);
-            Range range = externalWorkSheet.get_Range(tmp1, tmp2);
+            Range range = externalWorkSheet.get_Range(address1, address2);
 
             // The width is capped at 254 to stay within the column width Excel accepts.
             if (dWidth > 254)
@@ -980,11 +980,11 @@ namespace ZALTANIA
                 return 0;
             }
 
-            String tmp1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
+            String address1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
                    XlReferenceStyle.xlA1, false, false);
-            String tmp2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
+            String address2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
                     XlReferenceStyle.xlA1, false, false);
-            Range range = externalWorkSheet.get_Range(tmp1, tmp2);
+            Range range = externalWorkSheet.get_Range(address1, address2);
 
 
             return Convert.ToDouble(range.ColumnWidth);
@@ -999,11 +999,11 @@ namespace ZALTANIA
                 return;
             }
 
-            String tmp1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
+            String address1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
                     XlReferenceStyle.xlA1, false, false);
-            String tmp2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
+            String address2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
                     XlReferenceStyle.xlA1, false, false);
-            Range range = externalWorkSheet.get_Range(tmp1, tmp2);
+            Range range = externalWorkSheet.get_Range(address1, address2);
 
             // 409 points is the largest row height Excel accepts.
             if (dHeight > 409)
@@ -1022,11 +1022,11 @@ namespace ZALTANIA
                 return 0;
             }
 
-            String tmp1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
+            String address1 = (externalWorkSheet.Cells[row1, col1] as Range).get_Address(false, false,
                   XlReferenceStyle.xlA1, false, false);
-            String tmp2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
+            String address2 = (externalWorkSheet.Cells[row2, col2] as Range).get_Address(false, false,
                     XlReferenceStyle.xlA1, false, false);
-            Range range = externalWorkSheet.get_Range(tmp1, tmp2);
+            Range range = externalWorkSheet.get_Range(address1, address2);
 
 
             return Convert.ToDouble(range.RowHeight);
@@ -1391,37 +1391,37 @@ namespace ZALTANIA
             if (count > 0)
             {
                 // The bounds start at opposite extremes so the first cell sets every bound.
-                int rowmar = Int32.MinValue;
-                int rowmir = Int32.MaxValue;
-                int colmar = Int32.MinValue;
-                int colmir = Int32.MaxValue;
+                int rowMax = Int32.MinValue;
+                int rowMin = Int32.MaxValue;
+                int colMax = Int32.MinValue;
+                int colMin = Int32.MaxValue;
 
-                foreach (Range merg in range.MergeArea)
+                foreach (Range cell in range.MergeArea)
                 {
-                    if (merg.Row > rowmar)
+                    if (cell.Row > rowMax)
                     {
-                        rowmar = merg.Row;
+                        rowMax = cell.Row;
                     }
-                    if (merg.Row < rowmir)
+                    if (cell.Row < rowMin)
                     {
-                        rowmir = merg.Row;
+                        rowMin = cell.Row;
                     }
-                    if (merg.Column > colmar)
+                    if (cell.Column > colMax)
                     {
-                        colmar = merg.Column;
+                        colMax = cell.Column;
                     }
-                    if (merg.Column < colmir)
+                    if (cell.Column < colMin)
                     {
-                        colmir = merg.Column;
+                        colMin = cell.Column;
                     }
                 }
 
                 // The bounds are zero-based, as in GetExternalExcelRange. Example: a merge over
                 // B2:C4 gives left 1, top 1, right 2, bottom 3 and a return value of 6.
-                left = colmir - 1;
-                top = rowmir - 1;
-                right = colmar - 1;
-                bottom = rowmar - 1;
+                left = colMin - 1;
+                top = rowMin - 1;
+                right = colMax - 1;
+                bottom = rowMax - 1;
             }
 
             return count;
